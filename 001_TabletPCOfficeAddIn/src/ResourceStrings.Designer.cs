@@ -15,4 +15,15 @@ internal sealed class ResourceStrings {
     
     internal ResourceStrings() {
     }
+    
+    internal static global::System.Resources.ResourceManager GetResourceManager() {
+        if (object.ReferenceEquals(resourceMan, null)) {
+            resourceMan = new global::System.Resources.ResourceManager("ResourceStrings", typeof(ResourceStrings).Assembly);
+        }
+        return resourceMan;
+    }
+    
+    internal static string GetRibbonXml() {
+        return GetResourceManager().GetString("RibbonXml", resourceCulture);
+    }
 }

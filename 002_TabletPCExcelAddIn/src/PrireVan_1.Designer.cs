@@ -3,7 +3,25 @@
 internal sealed class ApplicationFactoryHolder {
     private static global::Microsoft.Office.Tools.Excel.ApplicationFactory factory;
 
+    private static global::TabletPCExcelAddIn.ThisAddIn thisAddIn;
+
     private ApplicationFactoryHolder() {
+    }
+
+    internal static global::Microsoft.Office.Tools.Excel.ApplicationFactory GetFactory() {
+        return factory;
+    }
+
+    internal static void SetFactory(global::Microsoft.Office.Tools.Excel.ApplicationFactory value) {
+        factory = value;
+    }
+
+    internal static global::TabletPCExcelAddIn.ThisAddIn GetThisAddIn() {
+        return thisAddIn;
+    }
+
+    internal static void SetThisAddIn(global::TabletPCExcelAddIn.ThisAddIn value) {
+        thisAddIn = value;
     }
 }
 
@@ -18,5 +36,54 @@ internal sealed class ResourceStrings {
     
     [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
     internal ResourceStrings() {
+    }
+    
+    internal static global::System.Resources.ResourceManager ResourceManager {
+        get {
+            if (object.ReferenceEquals(resourceMan, null)) {
+                resourceMan = new global::System.Resources.ResourceManager("ResourceStrings", typeof(ResourceStrings).Assembly);
+            }
+            return resourceMan;
+        }
+    }
+    
+    internal static string GetLocalExcel() {
+        return ResourceManager.GetString("LocalExcel", resourceCulture);
+    }
+    
+    internal static string ErrorMsgLoadingRibbonUI {
+        get {
+            return ResourceManager.GetString("ErrorMsgLoadingRibbonUI", resourceCulture);
+        }
+    }
+    
+    internal static string Abandon_One_Workbook_Rule {
+        get {
+            return ResourceManager.GetString("Abandon_One_Workbook_Rule", resourceCulture);
+        }
+    }
+    
+    internal static string Abandon_Multiple_Workbook_Rules_ {
+        get {
+            return ResourceManager.GetString("Abandon_Multiple_Workbook_Rules_", resourceCulture);
+        }
+    }
+    
+    internal static string Abandon_All_Worksheet_Rules {
+        get {
+            return ResourceManager.GetString("Abandon_All_Worksheet_Rules", resourceCulture);
+        }
+    }
+    
+    internal static string AutoLaunchRulesHelper_DeserializeExceptionMessage {
+        get {
+            return ResourceManager.GetString("AutoLaunchRulesHelper_DeserializeExceptionMessage", resourceCulture);
+        }
+    }
+    
+    internal static string AutoLaunchRulesHelper_SerializeExceptionMessage {
+        get {
+            return ResourceManager.GetString("AutoLaunchRulesHelper_SerializeExceptionMessage", resourceCulture);
+        }
     }
 }

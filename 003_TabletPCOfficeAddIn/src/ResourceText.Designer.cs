@@ -13,4 +13,17 @@ internal class ResourceText {
     [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
     internal ResourceText() {
     }
+    internal static global::System.Resources.ResourceManager ResourceManager {
+        get {
+            if (object.ReferenceEquals(resourceMan, null)) {
+                resourceMan = new global::System.Resources.ResourceManager("ResourceText", typeof(ResourceText).Assembly);
+            }
+            return resourceMan;
+        }
+    }
+    internal static string RibbonXml {
+        get {
+            return ResourceManager.GetString("RibbonXml", resourceCulture);
+        }
+    }
 }

@@ -102,7 +102,6 @@ namespace TabletPCOfficeAddIn {
             if (1 == capture.DevicesVideo.Length)  // only 1 device available
             {
                 nextDeviceButton.IsEnabled = false;
-                return;
             }
             capture.StartPreview();
         }

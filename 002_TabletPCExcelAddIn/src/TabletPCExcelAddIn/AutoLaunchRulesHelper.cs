@@ -69,7 +69,7 @@ namespace TabletPCExcelAddIn
                 {
                     // Unreadable XML is only traced; the caller still receives the empty rule set
                     // made above.
-                    Trace.WriteLine(PrireVan.Resource1.AutoLaunchRulesHelper_DeserializeExceptionMessage + ex.Message);
+                    Trace.WriteLine(ResourceStrings.AutoLaunchRulesHelper_DeserializeExceptionMessage + ex.Message);
                 }
             }
             return autoLaunchRules;
@@ -93,7 +93,7 @@ namespace TabletPCExcelAddIn
                 }
                 catch (Exception ex)
                 {
-                    Trace.WriteLine(PrireVan.Resource1.AutoLaunchRulesHelper_SerializeExceptionMessage + ex.Message);
+                    Trace.WriteLine(ResourceStrings.AutoLaunchRulesHelper_SerializeExceptionMessage + ex.Message);
                 }
             }
             return rulesText;

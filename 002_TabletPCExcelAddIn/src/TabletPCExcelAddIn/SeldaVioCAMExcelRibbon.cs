@@ -35,7 +35,7 @@ namespace TabletPCExcelAddIn
             {
                 // A load failure is only traced; the empty string returned below stands in for the
                 // missing ribbon definition.
-                Trace.WriteLine(string.Format(Resources.ErrorMsgLoadingRibbonUI, ApplicationFactoryHolder.GetThisAddIn().ResourceManager.BaseName, ex.Message));
+                Trace.WriteLine(string.Format(ResourceStrings.ErrorMsgLoadingRibbonUI, ResourceStrings.ResourceManager.BaseName, ex.Message));
             }
             return string.Empty;
         }
@@ -57,7 +57,7 @@ namespace TabletPCExcelAddIn
             {
                 // Only the picture branch sets picture; the hyperlink and file path branches leave
                 // it null, so the active cell gets selected at the end.
-                if (response.InsertOption == SeldaVioCAMResponse.InsertOptions.InsertImage)
+                if (response.InsertOption == SeldaVioCAMResponse.InsertOptions.AsImage)
                 {
                     // Insert image into the drawing
                     System.Drawing.Image image = System.Drawing.Image.FromFile(fullPath);
@@ -94,7 +94,7 @@ namespace TabletPCExcelAddIn
                         }
                     }
                 }
-                else if (SeldaVioCAMResponse.InsertOptions.InsertHyperlink == response.InsertOption)
+                else if (SeldaVioCAMResponse.InsertOptions.AsFileNameLink == response.InsertOption)
                 {
                     // Insert hyperlink as URL in cell
                     activeCell.Hyperlinks.Add(activeCell, fullPath, Type.Missing, Type.Missing, fullPath);
@@ -175,8 +175,8 @@ namespace TabletPCExcelAddIn
             {
                 // Exactly one rule uses the singular message; two or more pass the count and a
                 // newline into the format string.
-                string message = 1 == rulesCount ? Resources.Abandon_One_Workbook_Rule : string.Format(Resources.Abandon_Multiple_Workbook_Rules_, rulesCount, Environment.NewLine);
-                DialogResult dlgResult = MessageBox.Show(message, Resources.Abandon_All_Worksheet_Rules, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                string message = 1 == rulesCount ? ResourceStrings.Abandon_One_Workbook_Rule : string.Format(ResourceStrings.Abandon_Multiple_Workbook_Rules_, rulesCount, Environment.NewLine);
+                DialogResult dlgResult = MessageBox.Show(message, ResourceStrings.Abandon_All_Worksheet_Rules, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (dlgResult == DialogResult.Yes)
                 {
                     // abandon the rules

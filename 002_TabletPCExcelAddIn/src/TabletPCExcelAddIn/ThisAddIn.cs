@@ -13,6 +13,8 @@ namespace TabletPCExcelAddIn
     [Microsoft.VisualStudio.Tools.Applications.Runtime.StartupObjectAttribute(0)]
     public sealed partial class ThisAddIn : Microsoft.Office.Tools.AddInBase
     {
+        private AutoLaunchRules _autoLaunchRules;
+
         #region Events
 
         // Ensure rules will be updated when changed by our configuration section
@@ -23,6 +25,24 @@ namespace TabletPCExcelAddIn
 
             // listen for changes to the settings object
             Settings.Default.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
+        }
+
+        void ThisAddIn_Shutdown(object sender, EventArgs e)
+        {
+            Settings.Default.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
+            this.Application.SheetChange -= Application_SheetChange;
+        }
+
+        /// <summary>
+        /// Listens for changed cells while auto launch is enabled
+        /// </summary>
+        private void ProcessAutoLaunch()
+        {
+            this.Application.SheetChange -= Application_SheetChange;
+            if (Settings.Default.AutoLaunchEnabled)
+            {
+                this.Application.SheetChange += Application_SheetChange;
+            }
         }
 
         /// <summary>
@@ -50,7 +70,7 @@ namespace TabletPCExcelAddIn
                 // Rules changed - update our cache
                 this._autoLaunchRules = null;
             }
-            else if ("SaveChangedSettings" == e.PropertyName)
+            else if ("AutoLaunchEnabled" == e.PropertyName)
             {
                 ProcessAutoLaunch();
             }
@@ -198,6 +218,15 @@ namespace TabletPCExcelAddIn
         #endregion
 
         #region VSTO generated code
+
+        internal Excel.Application Application;
+        private Microsoft.Office.Tools.CustomTaskPaneCollection CustomTaskPanes;
+        private Microsoft.Office.Tools.Excel.SmartTagCollection VstoSmartTags;
+
+        public ThisAddIn(Microsoft.Office.Tools.Excel.ApplicationFactory factory, IServiceProvider serviceProvider) : base(factory, serviceProvider)
+        {
+            ApplicationFactoryHolder.SetFactory(factory);
+        }
 
         private void InternalStartup()
         {

@@ -15,6 +15,7 @@ namespace TabletPCOfficeAddIn
     [ProgId("TabletPCOfficeAddIn.SeldaVioCAMOneNote"), Guid("736215E4-E9D9-4004-97DB-FDE658477B1A")]
     public class SeldaVioCAMOneNote : SeldaVioCAMRibbonA, IDTExtensibility2
     {
+        const string DEBUG_HEADER = "[SeldaVioCAMOneNote]";
         XNamespace ns;
         ApplicationClass app = new ApplicationClass();
 
@@ -44,11 +45,11 @@ namespace TabletPCOfficeAddIn
                 return;
             }
 
-            if (SeldaVioCAMResponse.InsertOptions.CopyToClipboard == response.InsertOption)
+            if (SeldaVioCAMResponse.InsertOptions.AsImage == response.InsertOption)
             {
                 setDataInOneNote(parentWindow, imagePath, response.ImageScale);
             }
-            else if (SeldaVioCAMResponse.InsertOptions.InsertHyperLink == response.InsertOption)
+            else if (SeldaVioCAMResponse.InsertOptions.AsFileNameLink == response.InsertOption)
             {
                 setDataInOneNote(parentWindow, string.Format(@"attachment:///{0}", imagePath));
             }

@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Microsoft.Office.Interop.OneNote;
+using TabletPCOfficeAddIn;
+using Xunit;
+
+namespace TabletPCOfficeAddIn.Tests
+{
+    public class OfficeAddInTests
+    {
+        public static TheoryData<Type> Ribbons => new TheoryData<Type> { typeof(SeldaVioCAMOneNote), typeof(TabletPCExcelAddIn.SeldaVioCAMExcelRibbon) };
+
+        [Theory, MemberData(nameof(Ribbons))]
+        public void RibbonXmlNamesOnlyCallbacksOfItsRibbonWithOfficesArity(Type ribbonType)
+        {
+            var ribbon = (SeldaVioCAMRibbonA)Activator.CreateInstance(ribbonType);
+            XDocument xml = XDocument.Parse(ribbon.GetCustomUI("Microsoft.Test"));
+            var callbacks = xml.Descendants().SelectMany(e => e.Attributes().Where(a => a.Name.LocalName == "onLoad" || a.Name.LocalName == "loadImage" || a.Name.LocalName.StartsWith("on") || a.Name.LocalName.StartsWith("get")))
+                .Select(a => new { a.Value, Arity = a.Name.LocalName != "onAction" ? 1 : a.Parent.Name.LocalName == "toggleButton" ? 2 : a.Parent.Name.LocalName == "dropDown" ? 3 : 1 }).ToList();
+            Assert.Contains(callbacks, c => c.Value == "CaptureInsertImage");
+            foreach (var callback in callbacks)
+            {
+                Assert.True(ribbonType.GetMethods().Any(m => m.Name == callback.Value && m.GetParameters().Length == callback.Arity), $"{ribbonType.Name} has no {callback.Value} taking {callback.Arity}");
+            }
+        }
+
+        [Fact]
+        public void CaptureWithSavedSettingsHandsBackTheToolsFileWithTheirOptionAndScale()
+        {
+            Setup.TabCam();
+            Setup.Insert(SeldaVioCAMResponse.InsertOptions.AsFileNameLink, scale: 50, fit: false);
+            SeldaVioCAMResponse response = new SeldaVioCamHelper().GetCapturedImageName(Setup.NoOwner);
+
+            Assert.True(File.Exists(response.OutputFile));
+            Assert.Equal(Setup.Folder, Path.GetDirectoryName(response.OutputFile));
+            Assert.Equal(SeldaVioCAMResponse.InsertOptions.AsFileNameLink, response.InsertOption);
+            Assert.Equal(50f, response.ImageScale);
+        }
+
+        [Fact]
+        public void PositionComesFromTheToolWhenTheWaitReachesItsFix()
+        {
+            Setup.TabCam(fixTime: 2);
+            Setup.Insert(SeldaVioCAMResponse.InsertOptions.AsImage, positionWait: 2);
+            Assert.Equal("47.6205 N, 122.3493 W", new SeldaVioCamHelper().GetPosition(Setup.NoOwner).Trim());
+        }
+
+        [Fact]
+        public void ResponseKeepsTheFirstLineThatNamesAnExistingFile()
+        {
+            string first = Path.GetTempFileName(), second = Path.GetTempFileName();
+            Assert.Equal(first, new SeldaVioCAMResponse($"saving{Environment.NewLine}{first}{Environment.NewLine}{second}", null, 0).OutputFile);
+            Assert.Null(new SeldaVioCAMResponse("no such file", null, 0).OutputFile);
+        }
+
+        [Fact]
+        public void OneNoteAddInInsertsImageLinkAndPositionIntoTheCurrentPage()
+        {
+            Setup.TabCam();
+            var oneNote = new ApplicationClass();
+            var addIn = new SeldaVioCAMOneNote();
+            Setup.Connect(addIn, oneNote);
+
+            Setup.Insert(SeldaVioCAMResponse.InsertOptions.AsImage, scale: 50, fit: false);
+            addIn.CaptureInsertImage(new RibbonControl("btnCaptureInsertImage"));
+            Setup.Insert(SeldaVioCAMResponse.InsertOptions.AsFileNameLink);
+            addIn.CaptureInsertImage(new RibbonControl("btnCaptureInsertImage"));
+            addIn.InsertLocation(new RibbonControl("btnInsertLocation"));
+
+            oneNote.GetPageContent(oneNote.Windows.CurrentWindow.CurrentPageId, out string pageXml);
+            XNamespace ns = ApplicationClass.Namespace;
+            var outlines = XElement.Parse(pageXml).Elements(ns + "Outline").ToList();
+            Assert.Equal(3, outlines.Count);
+            Assert.Equal("320", (string)outlines[0].Element(ns + "Size").Attribute("width"));
+            Assert.Equal("240", (string)outlines[0].Element(ns + "Size").Attribute("height"));
+            Assert.NotEmpty(Convert.FromBase64String(outlines[0].Element(ns + "Parameters").Value));
+            Assert.StartsWith("attachment:///" + Setup.Folder, outlines[1].Descendants(ns + "T").Single().Value);
+            Assert.Equal("47.6205 N, 122.3493 W", outlines[2].Descendants(ns + "T").Single().Value.Trim());
+        }
+    }
+}
