@@ -11,6 +11,8 @@ internal sealed partial class ApplicationHost {
 
     private ApplicationHost() {
     }
+
+    internal static global::TabletPCWordAddIn.ThisAddIn ThisAddIn { get; set; }
 }
 
 #pragma warning restore 1591

@@ -17,4 +17,19 @@ internal sealed partial class LocalizedStrings {
     internal LocalizedStrings() {
         // deliberately empty
     }
+    
+    internal static global::System.Resources.ResourceManager ResourceManager {
+        get {
+            if (object.ReferenceEquals(resourceMan, null)) {
+                resourceMan = new global::System.Resources.ResourceManager("LocalizedStrings", typeof(LocalizedStrings).Assembly);
+            }
+            return resourceMan;
+        }
+    }
+    
+    internal static string SeldaVioCAMWordRibbon_InsertImageResponse_SeldaVio {
+        get {
+            return ResourceManager.GetString("SeldaVioCAMWordRibbon_InsertImageResponse_SeldaVio", resourceCulture);
+        }
+    }
 }

@@ -37,7 +37,7 @@ namespace TabletPCWordAddIn
 
                 Microsoft.Office.Interop.Word.InlineShape shape;
 
-                if (response.InsertOption == SeldaVioCAMResponse.InsertOptions.SeldaVioCAMImage)
+                if (response.InsertOption == SeldaVioCAMResponse.InsertOptions.AsImage)
                 {
                     shape = selection.InlineShapes.AddPicture(path, System.Type.Missing, System.Type.Missing, System.Type.Missing);
                     shape.LockAspectRatio = Microsoft.Office.Core.MsoTriState.msoTrue;
@@ -97,7 +97,7 @@ namespace TabletPCWordAddIn
 
                     shape.Select();
                 }
-                else if (SeldaVioCAMResponse.InsertOptions.HyperLink == response.InsertOption)
+                else if (SeldaVioCAMResponse.InsertOptions.AsFileNameLink == response.InsertOption)
                 {
                     // add a link to the file
                     var hyperLinks = selection.Hyperlinks;
@@ -111,7 +111,7 @@ namespace TabletPCWordAddIn
                     object address = path;
                     object subAddress = System.Type.Missing;
 
-                    hyperLinks.Add(range, ref textToDisplay, ref subAddress, ref screenTip, ref address, ref target);
+                    hyperLinks.Add(range, ref address, ref subAddress, ref screenTip, ref textToDisplay, ref target);
                 }
                 else
                 {
