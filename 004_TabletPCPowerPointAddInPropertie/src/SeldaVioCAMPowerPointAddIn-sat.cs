@@ -16,6 +16,8 @@ internal sealed partial class FactoryHolder {
     
     private FactoryHolder() {
     }
+    
+    internal static global::TabletPCPowerPointAddIn.ThisAddIn ThisAddIn { get; set; }
 }
 
 /// <summary>
@@ -36,6 +38,33 @@ internal sealed partial class ResourceText {
     
     [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
     internal ResourceText() {
+    }
+    
+    internal static global::System.Resources.ResourceManager ResourceManager {
+        get {
+            if (object.ReferenceEquals(resourceMan, null)) {
+                resourceMan = new global::System.Resources.ResourceManager("ResourceText", typeof(ResourceText).Assembly);
+            }
+            return resourceMan;
+        }
+    }
+    
+    internal static string InsertImage_FailedInsertText {
+        get {
+            return ResourceManager.GetString("InsertImage_FailedInsertText", resourceCulture);
+        }
+    }
+    
+    internal static string SeldaVioCAMErrorTitle {
+        get {
+            return ResourceManager.GetString("SeldaVioCAMErrorTitle", resourceCulture);
+        }
+    }
+    
+    internal static string InsertImage_FileAddress {
+        get {
+            return ResourceManager.GetString("InsertImage_FileAddress", resourceCulture);
+        }
     }
 }
 
@@ -97,7 +126,7 @@ namespace TabletPCPowerPointAddIn {
             // message is shown in that case.
             if (((string.IsNullOrWhiteSpace(imageFullPath) == false) 
                         && (System.IO.File.Exists(imageFullPath) && response.Success))) {
-                if ((response.InsertOption == TabletPCOfficeAddIn.SeldaVioCAMResponse.InsertOptions.Picture)) {
+                if ((response.InsertOption == TabletPCOfficeAddIn.SeldaVioCAMResponse.InsertOptions.AsImage)) {
                     // Insert as an embedded image
                     System.Drawing.Image image = System.Drawing.Image.FromFile(imageFullPath);
                     Microsoft.Office.Interop.PowerPoint.PageSetup pageSetup = FactoryHolder.ThisAddIn.Application.ActivePresentation.PageSetup;
@@ -138,9 +167,9 @@ namespace TabletPCPowerPointAddIn {
                         // both fits only ever shrink, so a picture smaller than the slide keeps
                         // its native size.
                         if ((slideShape.Height > pageSetup.SlideHeight)) {
-                            // This ratio is relative to the original size, like the calls above,
-                            // and the locked aspect ratio narrows the width to match.
-                            slideShape.ScaleHeight((pageSetup.SlideHeight / slideShape.Height), Microsoft.Office.Core.MsoTriState.msoTrue, Microsoft.Office.Core.MsoScaleFrom.msoScaleFromTopLeft);
+                            // This ratio is relative to the current size, which the width fit has
+                            // already reduced, and the locked aspect ratio narrows the width to match.
+                            slideShape.ScaleHeight((pageSetup.SlideHeight / slideShape.Height), Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoScaleFrom.msoScaleFromTopLeft);
                         }
                     }
                     // Centring happens after all scaling so it uses the final size; a picture
@@ -168,7 +197,7 @@ namespace TabletPCPowerPointAddIn {
                     // insert the response text
                     Microsoft.Office.Interop.PowerPoint.TextRange insertRange = textRange.InsertAfter(imageFullPath);
                     // Any option other than Picture or Hyperlink leaves the path as plain text.
-                    if ((TabletPCOfficeAddIn.SeldaVioCAMResponse.InsertOptions.Hyperlink == response.InsertOption)) {
+                    if ((TabletPCOfficeAddIn.SeldaVioCAMResponse.InsertOptions.AsFileNameLink == response.InsertOption)) {
                         // insert response text as a hyperlink
                         Microsoft.Office.Interop.PowerPoint.ActionSetting actionSetting = insertRange.ActionSettings[Microsoft.Office.Interop.PowerPoint.PpMouseActivation.ppMouseClick];
                         actionSetting.Action = Microsoft.Office.Interop.PowerPoint.PpActionType.ppActionHyperlink;

@@ -10,7 +10,7 @@ namespace TabletPCOfficeAddIn.Tests
 {
     public class OfficeAddInTests
     {
-        public static TheoryData<Type> Ribbons => new TheoryData<Type> { typeof(SeldaVioCAMOneNote), typeof(TabletPCExcelAddIn.SeldaVioCAMExcelRibbon), typeof(TabletPCWordAddIn.SeldaVioCAMWordRibbon) };
+        public static TheoryData<Type> Ribbons => new TheoryData<Type> { typeof(SeldaVioCAMOneNote), typeof(TabletPCExcelAddIn.SeldaVioCAMExcelRibbon), typeof(TabletPCWordAddIn.SeldaVioCAMWordRibbon), typeof(TabletPCPowerPointAddIn.SeldaVioCAMPowerPointRibbon) };
 
         [Theory, MemberData(nameof(Ribbons))]
         public void RibbonXmlNamesOnlyCallbacksOfItsRibbonWithOfficesArity(Type ribbonType)
