@@ -66,7 +66,7 @@ namespace Microsoft.Office.Interop.Excel
         /// <summary>Every cell has Excel's standard size, in points.</summary>
         public const double CellWidth = 48, CellHeight = 15;
 
-        internal readonly Dictionary<(int, int), string> Values = new Dictionary<(int, int), string>();
+        public readonly Dictionary<(int, int), string> Values = new Dictionary<(int, int), string>();
 
         public Worksheet(Workbook parent, string name)
         {

@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Linq;
 using System.Windows.Forms;
@@ -86,11 +85,7 @@ namespace TabletPCOfficeAddIn.Tests
                 if (dialog != null)
                 {
                     timer.Stop();
-                    DataGridView grid = dialog.Controls.OfType<DataGridView>().Single();
-                    var rules = (BindingList<WorkbookRule>)grid.DataSource;
-                    grid.DataSource = null;
-                    rules.Add(new WorkbookRule { Column = "C", RowStart = 2 });
-                    grid.DataSource = rules;
+                    dialog.Controls.OfType<DataGridView>().Single().Rows.Add("", "C", "", "", "2", "");
                     ((Button)dialog.AcceptButton).PerformClick();
                 }
             };

@@ -15,10 +15,9 @@ namespace TabletPCExcelAddIn
     {
         private readonly string _path;
         private readonly string _name;
-        private readonly BindingList<WorkbookRule> _rules;
 
         /// <summary>
-        /// shows the rules saved for the workbook
+        /// shows the rules saved for the workbook, a row each
         /// </summary>
         /// <param name="path">the workbook's folder</param>
         /// <param name="name">the workbook's file name</param>
@@ -30,8 +29,10 @@ namespace TabletPCExcelAddIn
             FilePath.Text = path;
             FileName.Text = name;
             AutoLaunchWorkbook book = AutoLaunchRulesHelper.AutoLaunchRules.Workbooks.FirstOrDefault(b => b.FilePath == path && b.FileName == name);
-            _rules = new BindingList<WorkbookRule>(book?.Rules ?? new List<WorkbookRule>());
-            RulesGrid.DataSource = _rules;
+            foreach (WorkbookRule rule in book?.Rules ?? new List<WorkbookRule>())
+            {
+                RulesGrid.Rows.Add(rule.Sheet, rule.Column, rule.HeadingText, rule.HeadingRow, rule.RowStart, rule.RowEnd);
+            }
         }
 
         /// <summary>
@@ -42,13 +43,26 @@ namespace TabletPCExcelAddIn
             RulesGrid.EndEdit();
             AutoLaunchRules rules = AutoLaunchRulesHelper.AutoLaunchRules;
             rules.Workbooks.RemoveAll(b => (b.FilePath == _path && b.FileName == _name) || (b.FilePath == FilePath.Text && b.FileName == FileName.Text));
-            if (_rules.Count > 0)
+            AutoLaunchWorkbook book = new AutoLaunchWorkbook(FilePath.Text, FileName.Text);
+            foreach (DataGridViewRow row in RulesGrid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow))
             {
-                AutoLaunchWorkbook book = new AutoLaunchWorkbook(FilePath.Text, FileName.Text);
-                book.Rules.AddRange(_rules);
+                book.Rules.Add(new WorkbookRule { Sheet = CellText(row, 0), Column = CellText(row, 1), HeadingText = CellText(row, 2), HeadingRow = CellNumber(row, 3), RowStart = CellNumber(row, 4), RowEnd = CellNumber(row, 5) });
+            }
+            if (book.Rules.Count > 0)
+            {
                 rules.Workbooks.Add(book);
             }
             AutoLaunchRulesHelper.AutoLaunchRules = rules;
+        }
+
+        private static string CellText(DataGridViewRow row, int column)
+        {
+            return Convert.ToString(row.Cells[column].Value);
+        }
+
+        private static int CellNumber(DataGridViewRow row, int column)
+        {
+            return int.TryParse(CellText(row, column), out int number) ? number : 0;
         }
 
         private void InitializeComponent()
@@ -82,6 +96,10 @@ namespace TabletPCExcelAddIn
             RulesGrid.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             RulesGrid.Location = new Point(12, 38);
             RulesGrid.Name = "RulesGrid";
+            foreach (string column in new[] { "Sheet", "Column", "HeadingText", "HeadingRow", "RowStart", "RowEnd" })
+            {
+                RulesGrid.Columns.Add(column, column);
+            }
             RulesGrid.Size = new Size(440, 223);
             RulesGrid.TabIndex = 2;
             // 
