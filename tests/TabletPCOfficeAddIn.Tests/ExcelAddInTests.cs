@@ -78,18 +78,11 @@ namespace TabletPCOfficeAddIn.Tests
         [Fact]
         public void RuleConfiguredInTheDialogStartsACaptureWhenACoveredCellIsTyped()
         {
-            var timer = new Timer { Interval = 50 };
-            timer.Tick += (sender, e) =>
+            Setup.WhenShown("Auto Launch Rules", dialog =>
             {
-                var dialog = Application.OpenForms.OfType<FormAutoLaunchConfig>().FirstOrDefault();
-                if (dialog != null)
-                {
-                    timer.Stop();
-                    dialog.Controls.OfType<DataGridView>().Single().Rows.Add("", "C", "", "", "2", "");
-                    ((Button)dialog.AcceptButton).PerformClick();
-                }
-            };
-            timer.Start();
+                dialog.Controls.OfType<DataGridView>().Single().Rows.Add("", "C", "", "", "2", "");
+                ((Button)dialog.AcceptButton).PerformClick();
+            });
             ribbon.AutoLaunchConfigure(new RibbonControl("btnAutoLaunchConfigure"));
             Assert.Contains("btnAutoLaunchRules", ribbonUI.Invalidated);
             Assert.True(ribbon.IsAutoResetRules(new RibbonControl("btnAutoLaunchRules")));
@@ -102,6 +95,19 @@ namespace TabletPCOfficeAddIn.Tests
             ribbon.ToggleAutoLaunchEnabled(new RibbonControl("tglAutoLaunchEnabled"), false);
             excel.Type(Cell(6, 3), "typed after auto launch is off");
             Assert.Single(book.ActiveSheet.Shapes);
+        }
+
+        [Fact]
+        public void ResetAbandonsAllRulesWhenTheUserSaysYes()
+        {
+            var rules = new AutoLaunchRules();
+            rules.Workbooks.Add(new AutoLaunchWorkbook(string.Empty, "Book1.xlsx") { Rules = { new WorkbookRule { Column = "C" } } });
+            AutoLaunchRulesHelper.AutoLaunchRules = rules;
+            Setup.WhenShown("Abandon All Worksheet Rules", box => Setup.Find<Button>(box, b => b.Text == "Yes").PerformClick());
+            ribbon.AutoLaunchReset(new RibbonControl("btnAutoLaunchRules"));
+
+            Assert.Empty(AutoLaunchRulesHelper.AutoLaunchRules.Workbooks);
+            Assert.Contains("btnAutoLaunchRules", ribbonUI.Invalidated);
         }
 
         [Theory]

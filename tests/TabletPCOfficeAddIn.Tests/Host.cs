@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Microsoft.Office.Core;
 using TabletPCOfficeAddIn;
 
@@ -33,6 +34,28 @@ namespace TabletPCOfficeAddIn.Tests
         public static void TabCam(int width = 640, int height = 480, int fixTime = 1)
         {
             global::TabCam.Program.Main(new[] { "register", $"Folder={Folder} Width={width} Height={height}", $"Content=Default \"Position=47.6205 N, 122.3493 W\" FixTime={fixTime}" });
+        }
+
+        /// <summary>Acts as the user on the next window with that title, once it shows.</summary>
+        public static void WhenShown(string title, Action<System.Windows.Forms.Form> act)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (sender, e) =>
+            {
+                var window = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Text == title && f.Visible);
+                if (window != null)
+                {
+                    timer.Stop();
+                    act(window);
+                }
+            };
+            timer.Start();
+        }
+
+        /// <summary>The window's control, among all of its controls, with that text.</summary>
+        public static T Find<T>(System.Windows.Forms.Control window, Func<T, bool> match) where T : System.Windows.Forms.Control
+        {
+            return window.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => new[] { c as T }.Concat(new[] { Find(c, match) })).FirstOrDefault(c => c != null && match(c));
         }
 
         /// <summary>OneNote starts a COM add-in late-bound, by IDTExtensibility2.OnConnection.</summary>

@@ -40,11 +40,29 @@ namespace TabletPCOfficeAddIn.Tests
         }
 
         [Fact]
-        public void PositionComesFromTheToolWhenTheWaitReachesItsFix()
+        public void GpsWaitChosenInTheRibbonLetsTheToolReachItsFix()
         {
             Setup.TabCam(fixTime: 2);
-            Setup.Insert(SeldaVioCAMResponse.InsertOptions.AsImage, positionWait: 2);
+            var ribbon = new SeldaVioCAMOneNote();
+            ribbon.SetPositionDelay(new RibbonControl("ddPositionDelay"), "wait2", 2);
+            Assert.Equal(2, ribbon.GetPositionDelay(new RibbonControl("ddPositionDelay")));
             Assert.Equal("47.6205 N, 122.3493 W", new SeldaVioCamHelper().GetPosition(Setup.NoOwner).Trim());
+        }
+
+        [Fact]
+        public void SettingsDialogSavesTheChosenInsertOption()
+        {
+            Setup.Insert(SeldaVioCAMResponse.InsertOptions.AsImage);
+            Setup.WhenShown("SeldaVio CAM", dialog =>
+            {
+                Setup.Find<System.Windows.Forms.RadioButton>(dialog, b => b.Text == "File Name").PerformClick();
+                Setup.Find<System.Windows.Forms.Button>(dialog, b => b.Text == "Insert").PerformClick();
+            });
+            new SeldaVioCAMOneNote().OpenSettings(new RibbonControl("btnOpenSettings"));
+
+            Properties.Settings.Default.Reload();
+            Assert.True(Properties.Settings.Default.SettingInsertFilename);
+            Assert.False(Properties.Settings.Default.SettingInsertImage);
         }
 
         [Fact]

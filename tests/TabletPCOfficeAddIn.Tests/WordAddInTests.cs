@@ -42,6 +42,21 @@ namespace TabletPCOfficeAddIn.Tests
         }
 
         [Fact]
+        public void InsertPhotoPutsTheFileChosenOnDisk()
+        {
+            string photo = new SeldaVioCamHelper().GetCapturedImageName(Setup.NoOwner).OutputFile;
+            Setup.Insert(InsertOptions.AsFileName);
+            Setup.WhenShown("Select a file to insert into Word", dialog =>
+            {
+                Setup.Find<System.Windows.Forms.ComboBox>(dialog, c => c.Text == "").Text = photo;
+                Setup.Find<System.Windows.Forms.Button>(dialog, b => b.Text == "Open").PerformClick();
+            });
+            ribbon.InsertPhoto(new RibbonControl("btnInsertPhoto"));
+
+            Assert.Equal(photo, document.Content.Single());
+        }
+
+        [Fact]
         public void CaptureFitsThePictureIntoAnExactHeightCellHeightFirstThenWidth()
         {
             Word.Cell cell = document.AddCell(100, 100, Word.WdRowHeightRule.wdRowHeightExactly);
