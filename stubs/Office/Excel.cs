@@ -81,7 +81,6 @@ namespace Microsoft.Office.Interop.Excel
         public Shapes Shapes { get; } = new Shapes();
         public Hyperlinks Hyperlinks { get; } = new Hyperlinks();
         public Range ActiveCell { get; internal set; }
-        public object Selection { get; internal set; }
     }
 
     public class Range
@@ -125,7 +124,6 @@ namespace Microsoft.Office.Interop.Excel
         public object Select()
         {
             sheet.ActiveCell = this[1, 1];
-            sheet.Selection = this;
             return true;
         }
     }

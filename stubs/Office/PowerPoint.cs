@@ -177,8 +177,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 
         public Dictionary<PpMouseActivation, ActionSetting> ActionSettings => actions;
 
-        public bool Selected { get; private set; }
-
         /// <summary>Inserts the text after this range; returns the inserted text's range.</summary>
         public TextRange InsertAfter(string NewText)
         {
@@ -189,7 +187,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 
         public TextRange Select()
         {
-            Selected = true;
             return this;
         }
     }
