@@ -16,17 +16,20 @@ class StreamAdapter : IStream
     private const int STREAM_STATFLAG_NONAME = 1;
 
     private Stream stream;
+    // This adapter's own seek pointer; the stream's position is set from it for each call.
+    private Int64 position;
 
     public StreamAdapter(Stream stream)
     {
         this.stream = stream;
+        this.position = stream.Position;
     }
 
     public void Clone(out IStream ppstm)
     {
-        // The clone wraps the same Stream object, so the two adapters share one position rather
-        // than having independent seek pointers.
-        ppstm = new StreamAdapter(stream);
+        // The clone wraps the same Stream object, so the two adapters share the bytes, and it
+        // starts at this adapter's position with a seek pointer of its own.
+        ppstm = new StreamAdapter(stream) { position = this.position };
     }
 
     public void Commit(int grfCommitFlags)
@@ -47,10 +50,13 @@ class StreamAdapter : IStream
 
     public void Read(byte[] pv, int cb, IntPtr pcbRead)
     {
-        // Marshal.WriteInt64 dereferences pcbRead without a null check, so a caller passing a null
-        // pointer for the count fails here. Stream.Read may return fewer than cb bytes, and 0 at
-        // end of stream.
-        System.Runtime.InteropServices.Marshal.WriteInt64(pcbRead, (Int64)stream.Read(pv, 0, cb));
+        // The count is a 32-bit ULONG, written only when the caller passed a pointer for it.
+        // Stream.Read may return fewer than cb bytes, and 0 at end of stream.
+        stream.Position = position;
+        int read = stream.Read(pv, 0, cb);
+        position = stream.Position;
+        if (pcbRead != IntPtr.Zero)
+            System.Runtime.InteropServices.Marshal.WriteInt32(pcbRead, read);
     }
 
     public void Revert()
@@ -63,21 +69,24 @@ class StreamAdapter : IStream
         Int64 temp = 0;
 
         // The current position is written before the switch, so an unknown origin or an
-        // out-of-range target still reports where the stream already is.
-        System.Runtime.InteropServices.Marshal.WriteInt64(plibNewPosition, stream.Position);
+        // out-of-range target still reports where the stream already is. A null pointer asks for
+        // no report.
+        if (plibNewPosition != IntPtr.Zero)
+            System.Runtime.InteropServices.Marshal.WriteInt64(plibNewPosition, position);
         switch (dwOrigin)
         {
             case STREAM_SEEK_SET: temp = dlibMove; break;
-            case STREAM_SEEK_CUR: temp = stream.Position + dlibMove; break;
+            case STREAM_SEEK_CUR: temp = position + dlibMove; break;
             case STREAM_SEEK_END: temp = stream.Length + dlibMove; break;
             default: return;
         }
-        // A target equal to Length, past the end or negative is ignored, and the position stays
-        // unchanged. Seeking to 0 on an empty stream is ignored as well.
-        if (temp >= 0L && temp < stream.Length)
+        // A target past the end or negative is ignored, and the position stays unchanged; the end
+        // itself is where writes append.
+        if (temp >= 0L && temp <= stream.Length)
         {
-            stream.Position = temp;
-            System.Runtime.InteropServices.Marshal.WriteInt64(plibNewPosition, stream.Position);
+            position = temp;
+            if (plibNewPosition != IntPtr.Zero)
+                System.Runtime.InteropServices.Marshal.WriteInt64(plibNewPosition, position);
         }
     }
 
@@ -105,10 +114,14 @@ class StreamAdapter : IStream
 
     public void Write(byte[] pv, int cb, IntPtr pcbWritten)
     {
-        // The written count is zeroed first, so it reads 0 rather than a stale value if
-        // stream.Write throws.
-        System.Runtime.InteropServices.Marshal.WriteInt64(pcbWritten, 0);
+        // The written count, a 32-bit ULONG the caller may leave out, is zeroed first, so it
+        // reads 0 rather than a stale value if stream.Write throws.
+        if (pcbWritten != IntPtr.Zero)
+            System.Runtime.InteropServices.Marshal.WriteInt32(pcbWritten, 0);
+        stream.Position = position;
         stream.Write(pv, 0, cb);
-        System.Runtime.InteropServices.Marshal.WriteInt64(pcbWritten, (Int64)cb);
+        position = stream.Position;
+        if (pcbWritten != IntPtr.Zero)
+            System.Runtime.InteropServices.Marshal.WriteInt32(pcbWritten, cb);
     }
 }

@@ -127,8 +127,9 @@ namespace TabletPCPowerPointAddIn {
             if (((string.IsNullOrWhiteSpace(imageFullPath) == false) 
                         && (System.IO.File.Exists(imageFullPath) && response.Success))) {
                 if ((response.InsertOption == TabletPCOfficeAddIn.SeldaVioCAMResponse.InsertOptions.AsImage)) {
-                    // Insert as an embedded image
-                    System.Drawing.Image image = System.Drawing.Image.FromFile(imageFullPath);
+                    // Insert as an embedded image; the image is disposed at the end of this block,
+                    // which releases the file.
+                    using System.Drawing.Image image = System.Drawing.Image.FromFile(imageFullPath);
                     Microsoft.Office.Interop.PowerPoint.PageSetup pageSetup = FactoryHolder.ThisAddIn.Application.ActivePresentation.PageSetup;
                     Microsoft.Office.Interop.PowerPoint.Slide slide = FactoryHolder.ThisAddIn.Application.ActiveWindow.View.Slide;
                     // The shape is added at the image's pixel size at the top-left corner; its

@@ -27,10 +27,10 @@ namespace Microsoft.Office.Interop.Excel
 
         public event AppEvents_SheetChangeEventHandler SheetChange;
 
-        /// <summary>The user types a value into a cell.</summary>
+        /// <summary>The user types a value into a cell; Excel keeps typed numbers as numbers.</summary>
         public void Type(Range cell, string value)
         {
-            cell.Value = value;
+            cell.Value = double.TryParse(value, out double number) ? (object)number : value;
             SheetChange?.Invoke(cell.Parent, cell);
         }
     }
@@ -66,7 +66,7 @@ namespace Microsoft.Office.Interop.Excel
         /// <summary>Every cell has Excel's standard size, in points.</summary>
         public const double CellWidth = 48, CellHeight = 15;
 
-        public readonly Dictionary<(int, int), string> Values = new Dictionary<(int, int), string>();
+        public readonly Dictionary<(int, int), object> Values = new Dictionary<(int, int), object>();
 
         public Worksheet(Workbook parent, string name)
         {
@@ -111,10 +111,10 @@ namespace Microsoft.Office.Interop.Excel
         public double Width => columns * Worksheet.CellWidth;
         public double Height => rows * Worksheet.CellHeight;
 
-        /// <summary>The value of the range's first cell.</summary>
-        public string Value
+        /// <summary>The value of the range's first cell: text or a number, late-bound as in Office's interop.</summary>
+        public dynamic Value
         {
-            get { return sheet.Values.TryGetValue((Row, Column), out string value) ? value : null; }
+            get { return sheet.Values.TryGetValue((Row, Column), out object value) ? value : null; }
             set { sheet.Values[(Row, Column)] = value; }
         }
 

@@ -59,6 +59,7 @@ namespace TabletPCOfficeAddIn.Tests
         public void CapturePutsThePathIntoTheActiveCellLinkedOrAsText(InsertOptions option, int links)
         {
             Setup.Insert(option);
+            ribbon.InsertImageResponse(new SeldaVioCAMResponse("", "No image captured.", 1), Setup.NoOwner);
             ribbon.CaptureInsertImage(new RibbonControl("btnCaptureInsertImage"));
 
             string path = Cell(1, 1).Value;
@@ -115,6 +116,7 @@ namespace TabletPCOfficeAddIn.Tests
         [InlineData("Book1.xlsx", "Sheet1", "", "Photo", 3, 2, true)]
         [InlineData("Book1.xlsx", "", "C", "", 11, 3, false)]
         [InlineData("Book1.xlsx", "", "", "Photo", 3, 3, false)]
+        [InlineData("Book1.xlsx", "", "", "2026", 3, 4, true)]
         [InlineData("Book1.xlsx", "Sheet2", "C", "", 5, 3, false)]
         [InlineData("Other.xlsx", "", "C", "", 5, 3, false)]
         public void TypedCellStartsACaptureOnlyWhereARuleCoversIt(string bookName, string sheet, string column, string heading, int row, int typedColumn, bool captures)
@@ -123,6 +125,7 @@ namespace TabletPCOfficeAddIn.Tests
             rules.Workbooks.Add(new AutoLaunchWorkbook(string.Empty, bookName) { Rules = { new WorkbookRule { Sheet = sheet, Column = column, HeadingText = heading, HeadingRow = 1, RowStart = 2, RowEnd = 10 } } });
             AutoLaunchRulesHelper.AutoLaunchRules = rules;
             Cell(1, 2).Value = "Photo";
+            excel.Type(Cell(1, 4), "2026");
             ribbon.ToggleAutoLaunchEnabled(new RibbonControl("tglAutoLaunchEnabled"), true);
 
             excel.Type(Cell(row, typedColumn), "typed");

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
+using System.Runtime.InteropServices.ComTypes;
 using System.Xml.Linq;
 using Microsoft.Office.Interop.OneNote;
 using TabletPCOfficeAddIn;
@@ -47,6 +49,39 @@ namespace TabletPCOfficeAddIn.Tests
             ribbon.SetPositionDelay(new RibbonControl("ddPositionDelay"), "wait2", 2);
             Assert.Equal(2, ribbon.GetPositionDelay(new RibbonControl("ddPositionDelay")));
             Assert.Equal("47.6205 N, 122.3493 W", new SeldaVioCamHelper().GetPosition(Setup.NoOwner).Trim());
+
+            // An answer longer than the pipe holds is read while the tool runs, not after it exits.
+            string longAnswer = new string('N', 100000);
+            var launch = System.Threading.Tasks.Task.Run(() => SeldaVioCamHelper.LaunchSeldaVioCAM(typeof(global::TabCam.Program).Assembly.Location, "Content=Default Position=" + longAnswer));
+            Assert.True(launch.Wait(TimeSpan.FromSeconds(30)));
+            Assert.Equal(longAnswer, launch.Result.OutputText.Trim());
+        }
+
+        [Fact]
+        public void RibbonImageStreamReadsSeeksAndWritesAsOneNoteCallsIt()
+        {
+            IStream stream = new SeldaVioCAMOneNote().GetRibbonImageStream("SeldaVioCAM");
+            IntPtr count = Marshal.AllocHGlobal(8);
+            byte[] header = new byte[4], cloneHeader = new byte[4];
+            stream.Seek(0, 0, IntPtr.Zero);
+            stream.Clone(out IStream clone);
+            Marshal.WriteInt64(count, -1);
+            stream.Read(header, 4, count);
+            Assert.Equal((4, -1), (Marshal.ReadInt32(count), Marshal.ReadInt32(count, 4)));
+            clone.Read(cloneHeader, 4, IntPtr.Zero);
+            Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, header);
+            Assert.Equal(header, cloneHeader);
+
+            stream.Stat(out var stat, 1);
+            stream.Seek(0, 2, count);
+            Assert.Equal(stat.cbSize, Marshal.ReadInt64(count));
+            Marshal.WriteInt64(count, -1);
+            stream.Write(header, 4, count);
+            stream.Write(header, 4, IntPtr.Zero);
+            Assert.Equal((4, -1), (Marshal.ReadInt32(count), Marshal.ReadInt32(count, 4)));
+            stream.Stat(out var written, 1);
+            Assert.Equal(stat.cbSize + 8, written.cbSize);
+            Marshal.FreeHGlobal(count);
         }
 
         [Fact]
@@ -81,6 +116,7 @@ namespace TabletPCOfficeAddIn.Tests
             var addIn = new SeldaVioCAMOneNote();
             Setup.Connect(addIn, oneNote);
 
+            addIn.InsertImageResponse(new SeldaVioCAMResponse("", "No image captured.", 1), Setup.NoOwner);
             Setup.Insert(SeldaVioCAMResponse.InsertOptions.AsImage, scale: 50, fit: false);
             addIn.CaptureInsertImage(new RibbonControl("btnCaptureInsertImage"));
             Setup.Insert(SeldaVioCAMResponse.InsertOptions.AsFileNameLink);

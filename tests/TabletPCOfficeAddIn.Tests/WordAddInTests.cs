@@ -45,15 +45,35 @@ namespace TabletPCOfficeAddIn.Tests
         public void InsertPhotoPutsTheFileChosenOnDisk()
         {
             string photo = new SeldaVioCamHelper().GetCapturedImageName(Setup.NoOwner).OutputFile;
-            Setup.Insert(InsertOptions.AsFileName);
-            Setup.WhenShown("Select a file to insert into Word", dialog =>
+            void Choose(Action<System.Windows.Forms.Form> preview = null) => Setup.WhenShown("Select a file to insert into Word", dialog =>
             {
                 Setup.Find<System.Windows.Forms.ComboBox>(dialog, c => c.Text == "").Text = photo;
                 Setup.Find<System.Windows.Forms.Button>(dialog, b => b.Text == "Open").PerformClick();
+                if (preview != null)
+                {
+                    Setup.WhenShown("SeldaVio CAM", preview);
+                }
+            });
+            void Press(System.Windows.Forms.Form output, string button) => Setup.Find<System.Windows.Forms.Button>(output, b => b.Text == button).PerformClick();
+            Setup.Insert(InsertOptions.AsFileName);
+            Choose();
+            ribbon.InsertPhoto(new RibbonControl("btnInsertPhoto"));
+            Assert.Equal(photo, document.Content.Single());
+
+            // With the preview shown: Cancel keeps the user's file, Insert releases the preview image.
+            Properties.Settings.Default.SettingImageCaptureAutoUseSettings = false;
+            Choose(output => Press(output, "Cancel"));
+            ribbon.InsertPhoto(new RibbonControl("btnInsertPhoto"));
+            Assert.True(System.IO.File.Exists(photo));
+            System.Drawing.Image shown = null;
+            Choose(output =>
+            {
+                shown = Setup.Find<System.Windows.Forms.PictureBox>(output, p => p.Image != null).Image;
+                Press(output, "Insert");
             });
             ribbon.InsertPhoto(new RibbonControl("btnInsertPhoto"));
-
-            Assert.Equal(photo, document.Content.Single());
+            Assert.Equal(new object[] { photo, photo }, document.Content);
+            Assert.Throws<ArgumentException>(() => shown.Width);
         }
 
         [Fact]
@@ -83,6 +103,7 @@ namespace TabletPCOfficeAddIn.Tests
         public void CapturePutsThePathAsTextAndPositionFollows()
         {
             Setup.Insert(InsertOptions.AsFileName);
+            ribbon.InsertImageResponse(new SeldaVioCAMResponse("", "No image captured.", 1), Setup.NoOwner);
             ribbon.CaptureInsertImage(new RibbonControl("btnCaptureInsertImage"));
             ribbon.InsertLocation(new RibbonControl("btnInsertLocation"));
 

@@ -209,11 +209,14 @@ namespace TabletPCOfficeAddIn {
                 // Start the process with the info we specified.
                 if (process.Start()) {
                     BringToFront(process.MainWindowHandle);
+                    // Both pipes are drained while the tool runs, so a full pipe cannot stall it.
+                    var output = process.StandardOutput.ReadToEndAsync();
+                    var error = process.StandardError.ReadToEndAsync();
                     process.WaitForExit();
                     if (process.HasExited) {
                         // Only the first line of standard error is kept as ErrorText, while all of
                         // standard output is kept.
-                        response = new SeldaVioCAMResponse(process.StandardOutput.ReadToEnd(), process.StandardError.ReadLine(), process.ExitCode);
+                        response = new SeldaVioCAMResponse(output.Result, new System.IO.StringReader(error.Result).ReadLine(), process.ExitCode);
                     }
                     process.Close();
                 }

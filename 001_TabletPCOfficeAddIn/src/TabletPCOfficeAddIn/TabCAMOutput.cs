@@ -53,7 +53,7 @@ namespace TabletPCOfficeAddIn
         /// <param name="e">the event</param>
         private void CancelButton_Click(object sender, EventArgs e)
         {
-            // This releases the preview and deletes the response's file before closing.
+            // This releases the preview and deletes a captured file before closing.
             CleanUp();
             Close();
         }
@@ -114,8 +114,8 @@ namespace TabletPCOfficeAddIn
                 PreviewPic.Image.Dispose();
                 PreviewPic.Image = null;
             }
-            // delete the Image file
-            if (!string.IsNullOrWhiteSpace(Response?.OutputFile))
+            // delete the captured Image file; a file the user selected stays on disk
+            if (!_SelectFile && !string.IsNullOrWhiteSpace(Response?.OutputFile))
             {
                 try
                 {
@@ -523,8 +523,8 @@ namespace TabletPCOfficeAddIn
             FilePath.Text = Response.OutputFile;
             try
             {
-                // The image stays open on the file until CleanUp disposes it. Load failures are
-                // only traced and leave no preview.
+                // The image stays open on the file until CleanUp or Dispose releases it. Load
+                // failures are only traced and leave no preview.
                 _Image = System.Drawing.Image.FromFile(Response.OutputFile);
                 if (_Image != null)
                 {
@@ -592,6 +592,8 @@ namespace TabletPCOfficeAddIn
             if (disposing && (components != null))
             {
                 components.Dispose();
+                // the preview image holds its file open until it is disposed
+                _Image?.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -49,8 +49,8 @@ namespace TabletPCExcelAddIn
 
             // insert the image using the image path to the active cell.
 
-            // get the full path for the image
-            string fullPath = response == null ? null : Path.GetFullPath(response.OutputFile);
+            // get the full path for the image; a blank output file leaves it null
+            string fullPath = string.IsNullOrWhiteSpace(response?.OutputFile) ? null : Path.GetFullPath(response.OutputFile);
 
             // insert the image
             if (!string.IsNullOrWhiteSpace(fullPath) && File.Exists(fullPath) && response.Success)
@@ -59,8 +59,9 @@ namespace TabletPCExcelAddIn
                 // it null, so the active cell gets selected at the end.
                 if (response.InsertOption == SeldaVioCAMResponse.InsertOptions.AsImage)
                 {
-                    // Insert image into the drawing
-                    System.Drawing.Image image = System.Drawing.Image.FromFile(fullPath);
+                    // Insert image into the drawing; the image is disposed at the end of this block,
+                    // which releases the file
+                    using System.Drawing.Image image = System.Drawing.Image.FromFile(fullPath);
                     // The picture is anchored at the active cell's top-left corner, and its
                     // starting size is the image's pixel width and height.
                     float left = (float)activeCell.Left;

@@ -191,8 +191,9 @@ namespace TabletPCExcelAddIn
                                         else
                                         {
                                             // find the heading text we are referencing and see if it matches
+                                            // (a number or date in the heading cell is compared as its text)
                                             Excel.Range headingCell = sheet.Cells[sheetRule.HeadingRow, range.Column];
-                                            if (sheetRule.HeadingText.Equals(headingCell.Value, StringComparison.CurrentCultureIgnoreCase))
+                                            if (sheetRule.HeadingText.Equals(Convert.ToString(headingCell.Value), StringComparison.CurrentCultureIgnoreCase))
                                             {
                                                 foundModifiedRule = true;
                                                 break;

@@ -37,9 +37,8 @@ namespace TabletPCOfficeAddIn
 
         public override void InsertImageResponse(SeldaVioCAMResponse response, CWin32WindowWrapper parentWindow)
         {
-            // Path.GetFullPath is called before the Success check and throws on an empty or
-            // malformed OutputFile, and the exception is not caught here.
-            string imagePath = response == null ? null : Path.GetFullPath(response.OutputFile);
+            // A null response or blank output file leaves the path null, so nothing is inserted.
+            string imagePath = string.IsNullOrWhiteSpace(response?.OutputFile) ? null : Path.GetFullPath(response.OutputFile);
             if (string.IsNullOrWhiteSpace(imagePath) || !File.Exists(imagePath) || !response.Success)
             {
                 return;
@@ -219,9 +218,9 @@ namespace TabletPCOfficeAddIn
 
             try
             {
-                // Image.FromFile keeps the file locked while the image lives, and the image is
-                // never disposed in this method.
-                Image image = Image.FromFile(value);
+                // Image.FromFile keeps the file locked while the image lives, so it is disposed
+                // when this method ends.
+                using Image image = Image.FromFile(value);
                 var pic = new MemoryStream();
                 // The image is re-encoded as JPEG whatever its source format, and the Base64 of
                 // those bytes goes into the page XML.

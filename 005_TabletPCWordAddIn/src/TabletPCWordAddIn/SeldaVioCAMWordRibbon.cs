@@ -26,8 +26,8 @@ namespace TabletPCWordAddIn
         /// <param name="parentWindow">Parent window.</param>
         public override void InsertImageResponse(TabletPCOfficeAddIn.SeldaVioCAMResponse response, CWin32WindowWrapper parentWindow)
         {
-            // A null response leaves the path null, so nothing is inserted.
-            var path = (response == null) ? null : Path.GetFullPath(response.OutputFile);
+            // A null response or blank output file leaves the path null, so nothing is inserted.
+            var path = string.IsNullOrWhiteSpace(response?.OutputFile) ? null : Path.GetFullPath(response.OutputFile);
 
             // Insertion needs an existing file and a successful response; otherwise the call
             // silently does nothing.
