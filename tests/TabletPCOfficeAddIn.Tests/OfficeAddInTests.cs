@@ -42,7 +42,7 @@ namespace TabletPCOfficeAddIn.Tests
         }
 
         [Fact]
-        public void GpsWaitChosenInTheRibbonLetsTheToolReachItsFix()
+        public async System.Threading.Tasks.Task GpsWaitChosenInTheRibbonLetsTheToolReachItsFix()
         {
             Setup.TabCam(fixTime: 2);
             var ribbon = new SeldaVioCAMOneNote();
@@ -53,8 +53,8 @@ namespace TabletPCOfficeAddIn.Tests
             // An answer longer than the pipe holds is read while the tool runs, not after it exits.
             string longAnswer = new string('N', 100000);
             var launch = System.Threading.Tasks.Task.Run(() => SeldaVioCamHelper.LaunchSeldaVioCAM(typeof(global::TabCam.Program).Assembly.Location, "Content=Default Position=" + longAnswer));
-            Assert.True(launch.Wait(TimeSpan.FromSeconds(30)));
-            Assert.Equal(longAnswer, launch.Result.OutputText.Trim());
+            Assert.Same(launch, await System.Threading.Tasks.Task.WhenAny(launch, System.Threading.Tasks.Task.Delay(TimeSpan.FromSeconds(30))));
+            Assert.Equal(longAnswer, (await launch).OutputText.Trim());
         }
 
         [Fact]
