@@ -19,8 +19,8 @@ internal sealed class ResourceStrings {
         }
     }
     
-    internal static string GetLocalExcel() {
-        return ResourceManager.GetString("LocalExcel", resourceCulture);
+    internal static string GetRibbonXml() {
+        return ResourceManager.GetString("RibbonXml", resourceCulture);
     }
     
     internal static string ErrorMsgLoadingRibbonUI {

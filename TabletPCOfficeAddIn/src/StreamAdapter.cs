@@ -66,7 +66,7 @@ class StreamAdapter : IStream
 
     public void Seek(Int64 dlibMove, int dwOrigin, IntPtr plibNewPosition)
     {
-        Int64 temp = 0;
+        Int64 newPosition = 0;
 
         // The current position is written before the switch, so an unknown origin or an
         // out-of-range target still reports where the stream already is. A null pointer asks for
@@ -75,16 +75,16 @@ class StreamAdapter : IStream
             System.Runtime.InteropServices.Marshal.WriteInt64(plibNewPosition, position);
         switch (dwOrigin)
         {
-            case STREAM_SEEK_SET: temp = dlibMove; break;
-            case STREAM_SEEK_CUR: temp = position + dlibMove; break;
-            case STREAM_SEEK_END: temp = stream.Length + dlibMove; break;
+            case STREAM_SEEK_SET: newPosition = dlibMove; break;
+            case STREAM_SEEK_CUR: newPosition = position + dlibMove; break;
+            case STREAM_SEEK_END: newPosition = stream.Length + dlibMove; break;
             default: return;
         }
         // A target past the end or negative is ignored, and the position stays unchanged; the end
         // itself is where writes append.
-        if (temp >= 0L && temp <= stream.Length)
+        if (newPosition >= 0L && newPosition <= stream.Length)
         {
-            position = temp;
+            position = newPosition;
             if (plibNewPosition != IntPtr.Zero)
                 System.Runtime.InteropServices.Marshal.WriteInt64(plibNewPosition, position);
         }

@@ -10,7 +10,7 @@ internal sealed class GeneratedRibbonCollection : RibbonCollectionBase {
     /// <summary>
     /// Passes the factory straight to the base, which needs it to build the collection.
     /// </summary>
-    internal GeneratedRibbonCollection(RibbonFactory @as)
-        : base(@as) {
+    internal GeneratedRibbonCollection(RibbonFactory factory)
+        : base(factory) {
     }
 }

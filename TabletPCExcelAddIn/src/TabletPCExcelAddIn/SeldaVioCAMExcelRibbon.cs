@@ -29,7 +29,7 @@ namespace TabletPCExcelAddIn
         {
             try
             {
-                return ResourceStrings.GetLocalExcel();
+                return ResourceStrings.GetRibbonXml();
             }
             catch (Exception ex)
             {

@@ -52,7 +52,7 @@ namespace TabletPCExcelAddIn
         /// <param name="range">The cell that was just calculated</param>
         private void Application_SheetChange(object Sh, Excel.Range range)
         {
-            if (PopulateAutoLaunchRules(range))
+            if (MatchesAutoLaunchRule(range))
             {
                 // export things automatically
                 (new SeldaVioCAMExcelRibbon()).CaptureInsertImage(null);
@@ -143,9 +143,9 @@ namespace TabletPCExcelAddIn
         /// See if we need to launch based on the range that was manually set
         /// </summary>
         /// <param name="range"></param>
-        private bool PopulateAutoLaunchRules(Excel.Range range)
+        private bool MatchesAutoLaunchRule(Excel.Range range)
         {
-            bool launchSyncFiles = false;
+            bool launchCapture = false;
             try
             {
                 // ignore the automatic population of data
@@ -155,13 +155,13 @@ namespace TabletPCExcelAddIn
                     Excel.Worksheet sheet = range.Parent as Excel.Worksheet;
                     if (null == sheet)
                     {
-                        return launchSyncFiles;
+                        return launchCapture;
                     }
                     Excel.Workbook wkBook = sheet.Parent as Excel.Workbook;
                     if (null == wkBook)
                     {
                         // should this ever happen?
-                        return launchSyncFiles;
+                        return launchCapture;
                     }
 
                     AutoLaunchWorkbook autoBook = FindWorkbook(wkBook.Path, wkBook.Name);
@@ -205,7 +205,7 @@ namespace TabletPCExcelAddIn
                         }
 
                         // if a rule is found, automatically export
-                        launchSyncFiles = foundModifiedRule;
+                        launchCapture = foundModifiedRule;
                     }
                 }
             }
@@ -213,7 +213,7 @@ namespace TabletPCExcelAddIn
             {
                 Trace.WriteLine("Thisaddin: SheetChange failed - " + ex.Message);
             }
-            return launchSyncFiles;
+            return launchCapture;
         }
 
         #endregion

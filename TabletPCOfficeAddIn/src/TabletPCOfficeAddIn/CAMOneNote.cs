@@ -176,7 +176,7 @@ namespace TabletPCOfficeAddIn
         }
 
         #endregion
-        #region Y Methods
+        #region OneNote Methods
 
         private XNamespace getOneNoteNamespace()
         {
