@@ -100,7 +100,6 @@ namespace Microsoft.Office.Interop.PowerPoint
         }
 
         public Shapes Shapes => slide.Shapes;
-        public Hyperlinks Hyperlinks => slide.Hyperlinks;
     }
 
     public class Shapes : List<Shape>

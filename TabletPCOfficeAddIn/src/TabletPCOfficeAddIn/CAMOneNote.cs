@@ -228,8 +228,8 @@ namespace TabletPCOfficeAddIn
 
                 // Scale is a percentage, and zero or negative keeps the original size. For
                 // example, 640x480 at 50 gives 320x240; at 33.3 the width truncates to 213.
-                int width = scale > 0 ? (int)((float)image.Width * scale / 100.0F) : image.Width;
-                int height = scale > 0 ? (int)((float)image.Height * scale / 100.0F) : image.Height;
+                int width = scale > 0 ? (int)(image.Width * scale / 100.0F) : image.Width;
+                int height = scale > 0 ? (int)(image.Height * scale / 100.0F) : image.Height;
 
                 // Every element is built in ns, so if getOneNoteNamespace returned null this
                 // throws and is caught below as an unexpected error.

@@ -143,13 +143,11 @@ namespace TabletPCPowerPointAddIn {
                     if ((response.ImageScale > 0)) {
                         // ImageScale is a percentage, so 50 becomes 0.5 and 200 becomes 2.0; zero
                         // or a negative value falls through to fit-to-slide.
-                        float heightScale = (((float)response.ImageScale) / 100);
-                        float widthScale = (((float)response.ImageScale) / 100);
                         // Scaling is relative to the original size, so calling both height and
                         // width with the same factor gives that factor once rather than squared,
                         // even with the aspect ratio locked.
-                        slideShape.ScaleHeight(heightScale, Microsoft.Office.Core.MsoTriState.msoTrue, Microsoft.Office.Core.MsoScaleFrom.msoScaleFromTopLeft);
-                        slideShape.ScaleWidth(widthScale, Microsoft.Office.Core.MsoTriState.msoTrue, Microsoft.Office.Core.MsoScaleFrom.msoScaleFromTopLeft);
+                        slideShape.ScaleHeight((response.ImageScale / 100), Microsoft.Office.Core.MsoTriState.msoTrue, Microsoft.Office.Core.MsoScaleFrom.msoScaleFromTopLeft);
+                        slideShape.ScaleWidth((response.ImageScale / 100), Microsoft.Office.Core.MsoTriState.msoTrue, Microsoft.Office.Core.MsoScaleFrom.msoScaleFromTopLeft);
                     }
                     else {
                         // A factor of 1 relative to the original size resets the picture to its
@@ -190,7 +188,7 @@ namespace TabletPCPowerPointAddIn {
                     // only matters if that helper changes.
                     if ((textRange == null)) {
                         // failed to insert response as text or web link
-                        System.Windows.Forms.MessageBox.Show(((System.Windows.Forms.IWin32Window)(parentWindow)), string.Format(global::ResourceText.InsertImage_FailedInsertText, System.Environment.NewLine, imageFullPath), global::ResourceText.SeldaVioCAMErrorTitle, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
+                        System.Windows.Forms.MessageBox.Show(parentWindow, string.Format(global::ResourceText.InsertImage_FailedInsertText, System.Environment.NewLine, imageFullPath), global::ResourceText.SeldaVioCAMErrorTitle, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
                         // Returning here skips the insert and the hyperlink, because both need a
                         // text range.
                         return;
@@ -229,7 +227,7 @@ namespace TabletPCPowerPointAddIn {
                 Microsoft.Office.Interop.PowerPoint.TextRange textRange = this.GetCurrentTextRange();
                 if ((textRange == null)) {
                     // failed to insert response as text or web link
-                    System.Windows.Forms.MessageBox.Show(((System.Windows.Forms.IWin32Window)(parentWindow)), string.Format(global::ResourceText.InsertImage_FailedInsertText, System.Environment.NewLine, position), global::ResourceText.SeldaVioCAMErrorTitle, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
+                    System.Windows.Forms.MessageBox.Show(parentWindow, string.Format(global::ResourceText.InsertImage_FailedInsertText, System.Environment.NewLine, position), global::ResourceText.SeldaVioCAMErrorTitle, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
                     return;
                 }
                 // insert the response text
@@ -287,7 +285,6 @@ namespace TabletPCPowerPointAddIn {
             }
             else {
                 // no location selected or shape selected; create new textbox
-                Microsoft.Office.Interop.PowerPoint.Hyperlinks hyperlinks = powerPointSelection.SlideRange.Hyperlinks;
                 // The textbox starts at 10 by 10 points with a 1 by 1 size because auto-size grows
                 // it to fit whatever text is inserted later.
                 Microsoft.Office.Interop.PowerPoint.Shape textBox = powerPointSelection.SlideRange.Shapes.AddTextbox(Microsoft.Office.Core.MsoTextOrientation.msoTextOrientationHorizontal, 10, 10, 1, 1);

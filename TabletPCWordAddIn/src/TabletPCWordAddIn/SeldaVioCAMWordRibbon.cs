@@ -100,10 +100,6 @@ namespace TabletPCWordAddIn
                 else if (SeldaVioCAMResponse.InsertOptions.AsFileNameLink == response.InsertOption)
                 {
                     // add a link to the file
-                    var hyperLinks = selection.Hyperlinks;
-
-                    var range = selection.Range;
-
                     // The display text is the localized format filled in with the full path.
                     object textToDisplay = string.Format(LocalizedStrings.SeldaVioCAMWordRibbon_InsertImageResponse_SeldaVio, path);
                     object screenTip = System.Type.Missing;
@@ -111,7 +107,7 @@ namespace TabletPCWordAddIn
                     object address = path;
                     object subAddress = System.Type.Missing;
 
-                    hyperLinks.Add(range, ref address, ref subAddress, ref screenTip, ref textToDisplay, ref target);
+                    selection.Hyperlinks.Add(selection.Range, ref address, ref subAddress, ref screenTip, ref textToDisplay, ref target);
                 }
                 else
                 {
