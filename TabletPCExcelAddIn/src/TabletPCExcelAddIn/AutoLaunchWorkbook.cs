@@ -46,14 +46,14 @@ namespace TabletPCExcelAddIn
             }
         }
 
-        [XmlAttribute(AttributeName = "FileName")]
+        [XmlAttribute(AttributeName = AutoLaunchRulesHelper.ATTRIBUTE_WORKBOOK_FILE_NAME)]
         public string FileName
         {
             get { return fileName; }
             set { fileName = value; }
         }
 
-        [XmlAttribute(AttributeName = "FilePath")]
+        [XmlAttribute(AttributeName = AutoLaunchRulesHelper.ATTRIBUTE_WORKBOOK_FILE_PATH)]
         public string FilePath
         {
             get { return filePath; }
